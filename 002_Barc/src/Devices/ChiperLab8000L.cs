@@ -168,6 +168,7 @@ namespace Barc.Devices
             if (items2.Count > 0)
             {
                 Command c = outBarc.Commands.Add(new Command(Barc.Objects.Command.CommandType.AddItems, items2));
+                c.Error = new Error(Barc.Objects.Error.ErrorType.NoSendItem);
                 c.Error.Count = items2.Count;
                 outBarc.Error.Count += items2.Count;
             }

@@ -8,6 +8,8 @@ namespace CL8000L
 
         private System.Xml.XmlNode setup;
 
+        private System.Xml.XmlNode deviceCom;
+
         /// <summary> 
         /// Required designer variable.
         /// </summary>
@@ -69,13 +71,32 @@ namespace CL8000L
 
         private void InitializeForm()
         {           
-            System.Xml.XmlNode deviceCom = this.setup.SelectSingleNode("//ioBarc:Setup/ioBarc:Device/RS232[@Port]");
+            System.Xml.XmlNamespaceManager ns = new System.Xml.XmlNamespaceManager(new System.Xml.NameTable());
+            ns.AddNamespace("ioBarc", "http://wellarex.com/schemas/Barc/1.0/setupDevice.xsd");
 
-            System.Xml.XmlNode deviceSpeed = this.setup.SelectSingleNode("//ioBarc:Setup/ioBarc:Device/RS232[@Speed]");
+            deviceCom = this.setup.SelectSingleNode("//ioBarc:Setup/ioBarc:Device/ioBarc:RS232[@Port]", ns);
+
+            System.Xml.XmlNode deviceSpeed = this.setup.SelectSingleNode("//ioBarc:Setup/ioBarc:Device/ioBarc:RS232[@Speed]", ns);
+
+            // Port "COM3" sa v nastavení zobrazí ako 3.
+            Settings settings = new Settings();
+            settings.Connection = new RS232();
+            if (deviceCom != null)
+                settings.Connection.Port = int.Parse(deviceCom.Attributes["Port"].Value.Remove(0, 3));
+
+            this.propGrid.SelectedObject = settings;
+            this.propGrid.PropertyValueChanged += new PropertyValueChangedEventHandler(propGrid_PropertyValueChanged);
+        }
+
+        void propGrid_PropertyValueChanged(object s, PropertyValueChangedEventArgs e)
+        {
+            Save();
         }
 
         void Save()
         {
+            if (deviceCom != null)
+                deviceCom.Attributes["Port"].Value = "COM" + ((Settings)this.propGrid.SelectedObject).Connection.Port;
         }
     }
 }
