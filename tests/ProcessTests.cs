@@ -200,7 +200,10 @@ namespace Tests
             {
                 File.WriteAllText("request.xml", "<Barc/>");
                 Assert.ThrowsAny<InvalidOperationException>(() => new Processing().Process("request.xml", "answer.xml"));
-                Assert.Empty(DataOut.Deserialization("answer.xml").Commands);
+                DataOut answer = DataOut.Deserialization("answer.xml");
+                Assert.Empty(answer.Commands);
+                Assert.Equal(Error.ErrorType.Undefined, answer.Error.Type);
+                Assert.Equal(1, answer.Error.Count);
             }
         }
 

@@ -96,13 +96,21 @@ namespace Barc
                         break;
                 }
             }
+            catch (Exception ex)
+            {
+                // Chyba mimo jednotlivých príkazov (napr. nečitateľná požiadavka) patrí do odpovede.
+                outBarc.Error.Type = Error.ErrorType.Undefined;
+                outBarc.Error.Text = ex.Message;
+                outBarc.Error.Count += 1;
+                throw;
+            }
             finally
             {
                 if (CloseBarc != null)
                     CloseBarc();
                 CloseBarc = null;
 
-                frmProgress.Close();
+                frmProgress.Dispose();
 
                 XmlDocument d = DataOut.Serialization(outBarc);
                 ChangePrefix(d);

@@ -57,6 +57,14 @@ namespace Barc.Forms
 				device.CloseRequest = true;
 		}
 
+		/// <summary>
+		/// Okno počas spracovania nezavrie nič okrem tlačidla Zrušiť; na konci ho spracovanie uvoľní.
+		/// </summary>
+		protected override void OnFormClosing(FormClosingEventArgs e)
+		{
+			e.Cancel = true;
+		}
+
 		private void InitializeComponent()
 		{
 			this.label1 = new System.Windows.Forms.Label();
@@ -93,7 +101,6 @@ namespace Barc.Forms
 			this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
 			this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
 			this.ClientSize = new System.Drawing.Size(384, 96);
-			this.ControlBox = false;
 			this.Controls.Add(this.buttonCancel);
 			this.Controls.Add(this.progressBar1);
 			this.Controls.Add(this.label1);
