@@ -24,6 +24,12 @@ namespace Tests
                 Assert.Null(driver.GetItem("111"));
                 Assert.Equal("Chyba pri exporte polozky.", Assert.Throws<Exception>(() => driver.AddItem(items, false)).Message);
                 Assert.True(driver.AddItem(items[1], true));
+
+                CL.Item filled = new CL.Item { Code = "333", Name = "Ryza", InfoText = "", Attribute = '1' };
+                Assert.True(driver.AddItem(filled, false));
+                filled.Name = "Ryza biela";
+                Assert.True(driver.AddItem(filled, true));
+                Assert.Equal("Ryza biela", driver.GetItem("333").Name);
             }
         }
 

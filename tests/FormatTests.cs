@@ -31,6 +31,7 @@ namespace Tests
             Assert.Equal('2', item.Attribute);
             Assert.Throws<ArgumentException>(() => CL.Item.Parse(line + " "));
             Assert.Null(new CL.Item("0").Code);
+            Assert.Null(CL.Item.Parse("0"));
         }
 
         [Fact]
@@ -70,6 +71,7 @@ namespace Tests
             Assert.Equal("12", u.UserPin);
             Assert.Equal("Abcdefghijklmnop", new CL.User("2", "Abcdefghijklmnopq", "1").UserName);
             Assert.Throws<ArgumentException>(() => CL.User.Parse(line + " "));
+            Assert.Null(CL.User.Parse("0"));
         }
 
         [Fact]
@@ -77,6 +79,8 @@ namespace Tests
         {
             Assert.Equal("Zlty caj, Riad DOSTAL", CL.ConvertData("Žltý čaj, Řiad DOSTÁL"));
             Assert.Equal("Zlty caj, Riad DOSTAL", Barc.Devices.ChiperLab8000L.ConvertData("Žltý čaj, Řiad DOSTÁL"));
+            Assert.Equal("Konak, Nufak, orech, delo", CL.ConvertData("Koňak, Ňufák, ořech, dělo"));
+            Assert.Equal("Konak, Nufak, orech, delo", Barc.Devices.ChiperLab8000L.ConvertData("Koňak, Ňufák, ořech, dělo"));
         }
 
         [Fact]
@@ -155,6 +159,18 @@ namespace Tests
             Assert.Equal(new[] { "jeen", "dvaa" }, list.GetStandardValues().Cast<object>().Select(v => v.ToString()));
             Assert.Equal("(...)", props["Objekt"].Converter.ConvertTo(o.Objekt, typeof(string)));
             Assert.True(props["Objekt"].Converter.GetPropertiesSupported());
+
+            TypeDescriptor.AddProvider(new ExpandablePropertiesTypeDescriptionProvider(typeof(WithList2)), typeof(WithList2));
+            WithList2 w = new WithList2();
+            PropertyDescriptor second = TypeDescriptor.GetProperties(w)["List"];
+            second.SetValue(w, second.Converter.GetStandardValues().Cast<object>().Last());
+            Assert.Equal("dva", second.Converter.ConvertTo(w.List, typeof(string)));
+        }
+
+        public class WithList2
+        {
+            readonly ExpandableList2 list = new ExpandableList2(new object[] { "jeden", "dva" });
+            public ExpandableList2 List { get { return list; } }
         }
     }
 }

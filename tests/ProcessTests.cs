@@ -208,6 +208,18 @@ namespace Tests
         }
 
         [Fact]
+        public void AFailedBatchStartWithoutMsgWritesTheEvent()
+        {
+            string events = Path.Combine(Path.GetTempPath(), "barc-events-" + Guid.NewGuid().ToString("N"));
+            System.Diagnostics.ProcessStartInfo start = new System.Diagnostics.ProcessStartInfo("mono", "\"" + typeof(Processing).Assembly.Location + "\" /in:request.xml") { UseShellExecute = false };
+            start.EnvironmentVariables["MONO_EVENTLOG_TYPE"] = "local:" + events;
+            System.Diagnostics.Process.Start(start).WaitForExit();
+
+            Assert.Contains("Neboli zadane spravne parametre.", File.ReadAllText(Directory.GetFiles(Path.Combine(events, "Application"), "*.log").Single()));
+            Directory.Delete(events, true);
+        }
+
+        [Fact]
         public void Form1RunsTheRequestOfItsFiles()
         {
             using (new Terminal())

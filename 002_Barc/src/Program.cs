@@ -36,8 +36,8 @@ namespace Barc
             }
             catch (Exception ex)
             {
-                // This event and the detail text are built but never written anywhere by this
-                // method.
+                // The event with the detail text goes to the system events under the source
+                // Barc, where the message below sends the user; it is written after the message.
                 EventInstance myEvent = new EventInstance(100, 100, EventLogEntryType.Error);
                 string data;
                 data = "Message: " + ex.Message + "\n\nStackTrace: " + ex.StackTrace + "\nType: " + ex.GetType().ToString();
@@ -46,6 +46,7 @@ namespace Barc
 
                 if (msg)
                     MessageBox.Show("Pri vyčítavaní nastala chyba: \n" + ex.Message + "\nStackTrace: " + ex.StackTrace + '\r' + '\n' + "\nAplikácia bude ukončená! Popis chyby nájdete v systémových udalostiach.");
+                EventLog.WriteEvent("Barc", myEvent, data);
 
             }
             finally

@@ -28,8 +28,8 @@ namespace Barc.Devices
         {
             cl8000l = new TalvaVel.CL8000L(portNo, baudRate);
             cl8000lId = id;
-            // The handler is subscribed to a static event and never removed, so each instance
-            // stays reachable after use.
+            // Processing raises the static event once at the end of the run and then clears it,
+            // which releases the instance.
             Processing.CloseBarc += new Processing.CloseBarcHandler(Program_CloseBarc);
         }
 
@@ -233,6 +233,21 @@ namespace Barc.Devices
                     case 'ä':
                         convertedData += 'a';
                         break;
+                    case 'ň':
+                        convertedData += 'n';
+                        break;
+                    case 'ř':
+                        convertedData += 'r';
+                        break;
+                    case 'ě':
+                        convertedData += 'e';
+                        break;
+                    case 'ŕ':
+                        convertedData += 'r';
+                        break;
+                    case 'ů':
+                        convertedData += 'u';
+                        break;
 
                     case 'Á':
                         convertedData += 'A';
@@ -283,6 +298,21 @@ namespace Barc.Devices
                     case 'Ř':
                         convertedData += 'R';
                         break;
+                    case 'Ň':
+                        convertedData += 'N';
+                        break;
+                    case 'Ŕ':
+                        convertedData += 'R';
+                        break;
+                    case 'Ů':
+                        convertedData += 'U';
+                        break;
+                    case 'Ô':
+                        convertedData += 'O';
+                        break;
+                    case 'Ä':
+                        convertedData += 'A';
+                        break;
 
                     default:
                         convertedData += dat;
@@ -311,7 +341,10 @@ namespace Barc.Devices
 
             // With no records, the users and the backup file are not touched.
             if (countRecords == 0)
+            {
+                Processing.frmProgress.ProgressReset();
                 return;
+            }
 
             int i = 0;
             try
@@ -590,7 +623,7 @@ namespace Barc.Devices
             {
                 if (c == null)
                     c = outBarc.Commands.Add(new Command(Barc.Objects.Command.CommandType.AddUsers, Error.ErrorType.NoSendUser));
-                c.Error = new Error(Barc.Objects.Error.ErrorType.NoSendUser, error.Message);
+                c.Error.Text = error.Message;
                 c.Error.Count += 1;
                 outBarc.Error.Count += 1; 
             }

@@ -26,8 +26,16 @@ namespace Barc.Forms
 			// With no resolver, external DTDs and entities referenced by the file are not fetched
 			// while loading.
 			xDoc.XmlResolver = null;
-			// Throws on a missing path or malformed XML; nothing here catches it.
-			xDoc.Load(this.textBox1.Text);
+			// A missing path or malformed XML is shown in a message box and the grid stays as it was.
+			try
+			{
+				xDoc.Load(this.textBox1.Text);
+			}
+			catch (Exception ex)
+			{
+				MessageBox.Show(ex.Message, "Barc");
+				return;
+			}
 			this.propertyGrid1.SelectedObject = xDoc;
 		}
 

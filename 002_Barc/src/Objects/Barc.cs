@@ -225,9 +225,14 @@ namespace Barc.Objects
 			settings.CloseInput = true;
 			XmlReader reader = XmlReader.Create(sr, settings);
 
-			barc = (DataOut)serializer.Deserialize(reader);
-
-			reader.Close();
+			try
+			{
+				barc = (DataOut)serializer.Deserialize(reader);
+			}
+			finally
+			{
+				reader.Close();
+			}
 			return barc;
 		}
 	}
@@ -1428,6 +1433,9 @@ namespace Barc.Objects
 			novy.price = this.price;
 			novy.quantity = this.quantity;
 			novy.text = this.text;
+			novy.typeItem = this.typeItem;
+			novy.typeOfItem = this.typeOfItem;
+			novy.attribute = this.attribute;
 
 			return novy;
 		}

@@ -84,9 +84,10 @@ namespace Barc.Objects
         {
             // Empty when the type is None, even if text was set. Otherwise the fixed message for
             // the type, then a space and the extra text if it isn't blank; e.g. NoSendItem with
-            // "X" gives the item message followed by " X".
+            // "X" gives the item message followed by " X". A value that already starts with the
+            // fixed message, as read back from XML, keeps only the extra text.
             get { if (Type == ErrorType.None) return ""; else return GetErrorText(errorType) + (text == null || text.Trim() == "" ? "" : " " + text); }
-            set { text = value; }
+            set { string f = GetErrorText(errorType); text = f != "" && value != null && value.StartsWith(f) ? value.Substring(f.Length).TrimStart() : value; }
         }
 
         [XmlAttribute]

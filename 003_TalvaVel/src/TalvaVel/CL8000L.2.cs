@@ -320,6 +320,36 @@ namespace TalvaVel
                     case 'Ř':
                         temp += 'R';
                         break;
+                    case 'ň':
+                        temp += 'n';
+                        break;
+                    case 'ř':
+                        temp += 'r';
+                        break;
+                    case 'ě':
+                        temp += 'e';
+                        break;
+                    case 'ŕ':
+                        temp += 'r';
+                        break;
+                    case 'ů':
+                        temp += 'u';
+                        break;
+                    case 'Ň':
+                        temp += 'N';
+                        break;
+                    case 'Ŕ':
+                        temp += 'R';
+                        break;
+                    case 'Ů':
+                        temp += 'U';
+                        break;
+                    case 'Ô':
+                        temp += 'O';
+                        break;
+                    case 'Ä':
+                        temp += 'A';
+                        break;
                     default:
                         temp += c;
                         break;

@@ -57,7 +57,7 @@ namespace TalvaVel
                 // added. The trailing space separates it from the fixed-width payload.
                 string command = update ? "Upd item " : "Add item ";
 
-                WriteData(command + item.Send);
+                WriteData(command + item.GetString());
 
                 return this.ReadBoolAnswer();
             }

@@ -34,8 +34,8 @@ namespace TalvaVel
                 this.price = price;
                 this.name = name;
                 this.infoText = infoText;
-                // Send is computed once here. Later property changes do not update it, so AddItem
-                // sends the values from construction time.
+                // Send is computed once here. Later property changes do not update it; AddItem
+                // sends GetString() of the current values.
                 this.Send = this.GetString();
             }
 
@@ -128,9 +128,9 @@ namespace TalvaVel
                 // Fixed widths are code 13 or 64, quantity 6, price 7, name 32, info 32 and
                 // attribute 1, for 91 or 142 characters in total. Numbers are right-aligned with
                 // "." as the decimal point, so 1,5 becomes "   1.5". Longer values are cut to
-                // their leading characters. Null name or infoText throws.
+                // their leading characters. Null code, name or infoText throws.
                 string[] pole ={
-                    this.Code,
+                    NormalizeCode(this.Code),
                     (this.quantity).ToString().Replace(BarcDecSepar, CL8000DecSepar).PadLeft(6, ' ').Substring(0, 6),
                     (this.price).ToString().Replace(BarcDecSepar, CL8000DecSepar).PadLeft(7, ' ').Substring(0, 7),
                     this.name.PadRight(32, ' ').Substring(0, 32),
@@ -159,7 +159,8 @@ namespace TalvaVel
                 CL8000L.Item item = new CL8000L.Item();
                 CL8000L.Item.Parse(text, item);
 
-                return item;
+                // An empty or "0" reply leaves the name null: there is no item.
+                return item.name == null ? null : item;
             }
 
             public static void Parse(string text, CL8000L.Item item)

@@ -83,7 +83,7 @@ namespace TalvaVel
                 string user = "";
                 // Produces id + 16-character name + 4-character PIN, which is 21 characters only
                 // when the id is one character. That is the length Parse requires.
-                user = this.userId + this.UserName + this.UserPin;
+                user = this.userId + this.UserName.PadRight(16, ' ') + this.UserPin.PadRight(4, ' ');
 
                 return user;
             }
@@ -96,7 +96,8 @@ namespace TalvaVel
                 CL8000L.User u = new CL8000L.User();
                 CL8000L.User.Parse(user, u);
 
-                return u;
+                // An empty or "0" reply leaves the name null: there is no user.
+                return u.userName == null ? null : u;
 
             }
 

@@ -68,6 +68,25 @@ namespace Tools.ComponentMode.Design
         set { list = value; }
       }
 
+      private object val;
+
+      /// <summary>
+      /// The entry picked from List; unlike ExpandableList, it is stored as given and raises no events.
+      /// </summary>
+      public object Value
+      {
+        get { return val; }
+        set { val = value; }
+      }
+
+      public override string ToString()
+      {
+        // With no value chosen the entry shows no text.
+        if (val == null)
+          return null;
+        return val.ToString();
+      }
+
     }
 
     public class ExpandableList : ExpandableObject
@@ -235,7 +254,8 @@ namespace Tools.ComponentMode.Design
       public override void SetValue(object component, object value)
       {
         // For list properties the existing list object is kept and only its selected value
-        // changes, so ValueChanged fires from the list instead of OnValueChanged here.
+        // changes, so ValueChanged fires from the list instead of OnValueChanged here;
+        // ExpandableList2 has no such event.
         if (_prop.PropertyType == (typeof(ExpandableList)))
         {
             ExpandableList exp = (ExpandableList)_prop.GetValue(component, null);
@@ -244,7 +264,8 @@ namespace Tools.ComponentMode.Design
         else if (_prop.PropertyType == (typeof(ExpandableList2)))
         {
             ExpandableList2 exp = (ExpandableList2)_prop.GetValue(component, null);
-            exp = (ExpandableList2)value;
+            exp.Value = value;
+            OnValueChanged(component, EventArgs.Empty);
         }
         else
         {

@@ -48,8 +48,15 @@ namespace Tools.Xml.Serialization
 
           XmlReader reader = XmlReader.Create(sr, setting);
 
-          object o = sl.Deserialize(reader);
-          reader.Close();
+          object o;
+          try
+          {
+              o = sl.Deserialize(reader);
+          }
+          finally
+          {
+              reader.Close();
+          }
 
           return o;
       }
