@@ -3,7 +3,7 @@
 
 Usage (from the directory Barc is started in):  python3 stubs/terminal.py <n> <seed file>
 It opens a pseudo-terminal, links COM<n> here to it (Mono's SerialPort("COM<n>") opens that
-file) and answers, until stopped, the protocol that 003_TalvaVel/src/TalvaVel/*.cs speaks:
+file) and answers, until stopped, the protocol that TalvaVel/src/TalvaVel/*.cs speaks:
 the speed probe byte 0x0F is echoed, the speed switch (0x07, rate, 0x51) is taken in silence,
 and each command line ending in CR gets one answer line ending in CR.
 
