@@ -246,9 +246,7 @@ namespace Tools.ComponentMode.Design
         if (component == null)
           return null;
 
-        object val = _prop.GetValue(component, null);
-
-        return val;
+        return _prop.GetValue(component, null);
       }
 
       public override void SetValue(object component, object value)
@@ -415,7 +413,7 @@ namespace Tools.ComponentMode.Design
               // become expandable entries bound to the current sub-object value; the rest use the
               // plain descriptor.
               if (!(oProp.PropertyType.HasElementType) && subprops.Length > 0)
-                  newProp = new ExpandabPropertyDescriptor(oProp, oProp.GetValue(instance, null));
+                  newProp = new ExpandablePropertyDescriptor(oProp, oProp.GetValue(instance, null));
               else
                   newProp = new DefaultPropertyDescriptor(oProp);
 
@@ -443,12 +441,12 @@ namespace Tools.ComponentMode.Design
       }
 
 
-      public class ExpandabPropertyDescriptor : DefaultPropertyDescriptor
+      public class ExpandablePropertyDescriptor : DefaultPropertyDescriptor
       {
           object instance;
           TypeConverter conv = null;
 
-          public ExpandabPropertyDescriptor(PropertyInfo prop, object instance)
+          public ExpandablePropertyDescriptor(PropertyInfo prop, object instance)
               : base(prop)
           {
               this.instance = instance;
@@ -466,18 +464,18 @@ namespace Tools.ComponentMode.Design
                           bList = true;
 
                       // A type with its own converter keeps it; list types and types with only the
-                      // base TypeConverter get MyConverter, which supplies expansion and pick
-                      // lists.
+                      // base TypeConverter get ExpandableConverter, which supplies expansion and
+                      // pick lists.
                       if ((base.Converter.GetType() != typeof(TypeConverter)) || (bList))
                       {
                           if (!bList)
                               conv = base.Converter;
                           else
-                              conv = new MyConverter(instance, Prop);
+                              conv = new ExpandableConverter(instance, Prop);
                       }
                       else
                       {
-                          conv = new MyConverter(instance, Prop);
+                          conv = new ExpandableConverter(instance, Prop);
                       }
                   }
                   return conv;
@@ -498,16 +496,13 @@ namespace Tools.ComponentMode.Design
 
           public override bool GetStandardValuesSupported(ITypeDescriptorContext context)
           {
-              bool bSt = true;
-
-              return bSt;
+              return true;
           }
 
 
           public override bool GetStandardValuesExclusive(ITypeDescriptorContext context)
           {
-              bool bSt = true;
-              return bSt;
+              return true;
           }
 
 
@@ -516,13 +511,11 @@ namespace Tools.ComponentMode.Design
               if (propertyInfo.PropertyType == typeof(ExpandableList))
               {
                   // The pick list is the ExpandableList's own items.
-                  StandardValuesCollection oRetValue = new StandardValuesCollection(((ExpandableList)instance).List);
-                  return oRetValue;
+                  return new StandardValuesCollection(((ExpandableList)instance).List);
               }
               else
               {
-                  StandardValuesCollection oRetValue = base.GetStandardValues(context);
-                  return oRetValue;
+                  return base.GetStandardValues(context);
               }
           }
       }
@@ -552,8 +545,6 @@ namespace Tools.ComponentMode.Design
 
           protected override string GetDisplayText(object value)
           {
-              string isItemName = base.GetDisplayText(value);
-
               // The shown text comes only from a single DisplayNameAttribute on the item's type;
               // otherwise items show an empty name.
               object[] att = value.GetType().GetCustomAttributes(typeof(DisplayNameAttribute), true);
@@ -571,12 +562,12 @@ namespace Tools.ComponentMode.Design
           }
       }
 
-      class MyConverter : ExpandableObjectConverter
+      class ExpandableConverter : ExpandableObjectConverter
       {
           PropertyInfo propertyInfo;
           object instance;
 
-          public MyConverter(object instance, PropertyInfo propertyInfo)
+          public ExpandableConverter(object instance, PropertyInfo propertyInfo)
           {
               this.propertyInfo = propertyInfo;
               this.instance = instance;
@@ -601,8 +592,7 @@ namespace Tools.ComponentMode.Design
                   return ((ExpandableObject)value).ExpandableString;
               }
 
-              object oRetValue = base.ConvertTo(context, culture, value, destinationType);
-              return oRetValue;
+              return base.ConvertTo(context, culture, value, destinationType);
           }
 
           public override bool GetStandardValuesSupported(ITypeDescriptorContext context)
@@ -626,18 +616,15 @@ namespace Tools.ComponentMode.Design
           {
               if (propertyInfo.PropertyType == typeof(ExpandableList))
               {
-                  StandardValuesCollection oRetValue = new StandardValuesCollection(((ExpandableList)instance).List);
-                  return oRetValue;
+                  return new StandardValuesCollection(((ExpandableList)instance).List);
               }
               else if (propertyInfo.PropertyType == typeof(ExpandableList2))
               {
-                  StandardValuesCollection oRetValue = new StandardValuesCollection(((ExpandableList2)instance).List);
-                  return oRetValue;
+                  return new StandardValuesCollection(((ExpandableList2)instance).List);
               }
               else
               {
-                  StandardValuesCollection oRetValue = base.GetStandardValues(context);
-                  return oRetValue;
+                  return base.GetStandardValues(context);
               }
           }
        }

@@ -25,8 +25,7 @@ namespace Tools.Xml.Serialization
           StringWriter output = new StringWriter();
 
           s.Serialize(output, o);
-          string xmlStr = output.GetStringBuilder().ToString();
-          return xmlStr;
+          return output.GetStringBuilder().ToString();
       }
 
       public static object Deserialize(string path, System.Type type)
