@@ -365,20 +365,13 @@ namespace TalvaVel
         /// <returns>The answer converted on bool.</returns>
         private bool ReadBoolAnswer()
         {
-            try
-            {
-                string ret = port.ReadLine();               
-                // Only the exact reply "1" counts as success. Any other text is false, and a
-                // timeout throws.
-                if (ret == "1")
-                    return true;
-        
-                return false;
-            }
-            finally
-            {
+            string ret = port.ReadLine();
+            // Only the exact reply "1" counts as success. Any other text is false, and a
+            // timeout throws.
+            if (ret == "1")
+                return true;
 
-            }
+            return false;
         }  
 
         /// <summary>

@@ -31,9 +31,7 @@ namespace TalvaVel
             {
                 // Checked without the login guard because the expected reply is "OK", not data.
                 WriteData("Hallo");
-                string q = ReadLineAnswer(false);
-
-                if (q == "OK")
+                if (ReadLineAnswer(false) == "OK")
                     return true;
 
                 return false;

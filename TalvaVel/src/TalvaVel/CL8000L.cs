@@ -133,9 +133,7 @@ namespace TalvaVel
             {
                 WriteData("Get Item");
                 // Read without the login check, so a "NOHALLO" reply is returned as plain text.
-                string s = ReadLineAnswer(false);
-
-                return s;
+                return ReadLineAnswer(false);
             }
             finally
             {
@@ -216,9 +214,7 @@ namespace TalvaVel
                 WriteData("Get Record");
                 // The port stays open when closePort is false, so several records can be read one
                 // after another.
-                CL8000L.Record rec = new CL8000L.Record(ReadLineAnswer(true));
-                
-                return rec;
+                return new CL8000L.Record(ReadLineAnswer(true));
             }
             finally
             {
@@ -238,9 +234,7 @@ namespace TalvaVel
 
                 // Parses a reply of barcode (13 or 64 characters), a one-character refund flag and
                 // the serial number.
-                CL8000L.SerialNo sn = new CL8000L.SerialNo(ReadLineAnswer(true));
-
-                return sn;
+                return new CL8000L.SerialNo(ReadLineAnswer(true));
             }
             finally
             {

@@ -124,7 +124,6 @@ namespace TalvaVel
             /// <returns>String pevnej dĺžky: Kod, Mnozstvo, Cena, Nazov, Info, Atribut</returns>
             public string GetString()
             {
-                string send = "";
                 // Fixed widths are code 13 or 64, quantity 6, price 7, name 32, info 32 and
                 // attribute 1, for 91 or 142 characters in total. Numbers are right-aligned with
                 // "." as the decimal point, so 1,5 becomes "   1.5". Longer values are cut to
@@ -137,9 +136,7 @@ namespace TalvaVel
                     this.infoText.PadRight(32, ' ').Substring(0, 32),
                     this.attribute.ToString()
                     };
-                send = String.Concat(pole);
-
-                return send;
+                return String.Concat(pole);
             }
 
             /// <summary>

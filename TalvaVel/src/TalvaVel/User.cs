@@ -80,12 +80,9 @@ namespace TalvaVel
             /// <returns>Param: UserId, UserName, UserPin.</returns>
             public string GetString()
             {
-                string user = "";
                 // Produces id + 16-character name + 4-character PIN, which is 21 characters only
                 // when the id is one character. That is the length Parse requires.
-                user = this.userId + this.UserName.PadRight(16, ' ') + this.UserPin.PadRight(4, ' ');
-
-                return user;
+                return this.userId + this.UserName.PadRight(16, ' ') + this.UserPin.PadRight(4, ' ');
             }
 
             /// <summary>
