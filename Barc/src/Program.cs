@@ -39,8 +39,7 @@ namespace Barc
                 // The event with the detail text goes to the system events under the source
                 // Barc, where the message below sends the user; it is written after the message.
                 EventInstance myEvent = new EventInstance(100, 100, EventLogEntryType.Error);
-                string data;
-                data = "Message: " + ex.Message + "\n\nStackTrace: " + ex.StackTrace + "\nType: " + ex.GetType().ToString();
+                string data = "Message: " + ex.Message + "\n\nStackTrace: " + ex.StackTrace + "\nType: " + ex.GetType().ToString();
                 if (ex.InnerException != null)
                     data += "\nInner Exception: " + ex.InnerException.Message + "\nStackTrace: " + ex.InnerException.StackTrace + "\nType: " + ex.InnerException.GetType().ToString();
 
@@ -49,15 +48,10 @@ namespace Barc
                 EventLog.WriteEvent("Barc", myEvent, data);
 
             }
-            finally
-            {
-                
-            }
         }
 
         public static void Log(string text)
         {
-            ;
         }
 
         private static void RunProcess(string[] args)
@@ -93,8 +87,7 @@ namespace Barc
             if (inFile == "" || outFile == "")
                 throw new Exception("Neboli zadane spravne parametre.");
 
-            Processing p1 = new Processing();
-            p1.Process(inFile, outFile);
+            new Processing().Process(inFile, outFile);
 
         }
     }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Text;
 using System.IO;
 using System.Xml.Serialization;
-using System.Diagnostics;
 
 using Tools;
 
@@ -47,7 +46,7 @@ namespace Barc.Devices
                         cl8000l.Logout();
                 }
             }
-            catch (Exception) { ; }
+            catch (Exception) { }
         }
 
         /// <summary>
@@ -56,7 +55,7 @@ namespace Barc.Devices
         /// </summary>
         private void Login()
         {
-            bool idList = true;
+            bool idMatches = true;
             if (login)
                 return;
             try
@@ -70,7 +69,7 @@ namespace Barc.Devices
                         string newId = cl8000l.GetID();
                         if (newId != cl8000lId.Trim())
                         {
-                            idList = false;
+                            idMatches = false;
                             throw new Exception("Nie je pripojené zariadenie so správnym sériovým číslom."
                                 + "\n\tSériové číslo pripojeného zariadenia: " + newId + "\n\tSériové číslo očakávaného zariadenia: " + cl8000lId
                                 );
@@ -87,7 +86,7 @@ namespace Barc.Devices
             {
                 // An ID mismatch rethrows only its message; any other failure is wrapped in a
                 // general "not ready" error.
-                if (!idList)
+                if (!idMatches)
                     throw new Exception(error.Message);
 
                 throw new Exception("Zariadenie nie je prichystané na komunikáciu.", error);
@@ -118,9 +117,6 @@ namespace Barc.Devices
         /// </summary>
         public void ExportItems(Items items, DataOut outBarc, bool update)
         {
-            Stopwatch t = new Stopwatch();
-            t.Start();
-
             TalvaVel.CL8000L.ItemsCollection csItems = new TalvaVel.CL8000L.ItemsCollection();
             foreach (Item i in items)
             {
@@ -130,11 +126,7 @@ namespace Barc.Devices
                 csItems.Add(new TalvaVel.CL8000L.Item(i.BarCode, i.Quantity, i.Price, i.Name, i.Text, i.Attribute));
             }
 
-            Stopwatch t1 = new Stopwatch();
-            t.Stop();
-            t1.Start();
-
-            Items items2 = new Items();
+            Items failedItems = new Items();
             Login();
             try
             {
@@ -153,10 +145,8 @@ namespace Barc.Devices
                                 "Nepodarilo sa pridať položku " + item.Name + " s čiarovým kódom " + item.Code + "."
                                 );
                     }
-                    catch(Exception ex) { items2.Add(new Item("", item.Code, new Error(Barc.Objects.Error.ErrorType.NoSendItem, ex.Message))); }
+                    catch(Exception ex) { failedItems.Add(new Item("", item.Code, new Error(Barc.Objects.Error.ErrorType.NoSendItem, ex.Message))); }
                 }
-
-                t1.Stop();
             }
             finally
             {
@@ -165,12 +155,12 @@ namespace Barc.Devices
                 cl8000l.PortClose();
             }
 
-            if (items2.Count > 0)
+            if (failedItems.Count > 0)
             {
-                Command c = outBarc.Commands.Add(new Command(Barc.Objects.Command.CommandType.AddItems, items2));
+                Command c = outBarc.Commands.Add(new Command(Barc.Objects.Command.CommandType.AddItems, failedItems));
                 c.Error = new Error(Barc.Objects.Error.ErrorType.NoSendItem);
-                c.Error.Count = items2.Count;
-                outBarc.Error.Count += items2.Count;
+                c.Error.Count = failedItems.Count;
+                outBarc.Error.Count += failedItems.Count;
             }
 
             Processing.frmProgress.ProgressReset();
@@ -403,7 +393,7 @@ namespace Barc.Devices
 
                     if (csItem != null)
                     {
-                        r.Item = new Item(null, csItem.Code, csItem.Name, csItem.Quantity, csItem.Price, csItem.InfoText, (Item.ItemAttributeType)(int)csItem.Attribute);
+                        r.Item = new Item(null, csItem.Code, csItem.Name, csItem.Quantity, csItem.Price, csItem.InfoText, (Item.ItemAttributeType)csItem.Attribute);
                     }
 
 
@@ -418,7 +408,7 @@ namespace Barc.Devices
                     // Serial numbers are read in sequence and matched to the current record by bar
                     // code. A serial number that doesn't match is held in sn for the next records,
                     // and the loop ends. For a quantity of -2, two matches complete the record.
-                    int sfc = 0;
+                    int snFound = 0;
                     //check sn
                     while (true)
                     {
@@ -439,7 +429,7 @@ namespace Barc.Devices
                         {
                             if (r.SerialNumbers == null) r.SerialNumbers = new SerialNumbers();
                             r.SerialNumbers.Add(sn.Copy());
-                            sfc++;
+                            snFound++;
                             sn = null;
                             countSn--;
 
@@ -447,7 +437,7 @@ namespace Barc.Devices
                                 BackupRecords(ser, c.Records, outBarc.Setup.BackupFile);
 
                             cl8000l.DeleteSN();
-                            if (sfc == Math.Abs(r.Quantity))
+                            if (snFound == Math.Abs(r.Quantity))
                                 break;
                         }
 
@@ -462,15 +452,14 @@ namespace Barc.Devices
                 }
 
                 //Vymazanie udajov
-                int countRecords2 = cl8000l.GetCountRecords();
-                int countSn2 = cl8000l.GetCountSerialNo();
+                int countRecordsLeft = cl8000l.GetCountRecords();
+                int countSnLeft = cl8000l.GetCountSerialNo();
 
                 // Remaining serial numbers are cleared only when no records are left.
-                if (countSn2 > 0)
-                { if (countRecords2 == 0) cl8000l.DeleteAllRecords(); }
+                if (countSnLeft > 0)
+                { if (countRecordsLeft == 0) cl8000l.DeleteAllRecords(); }
 
                 Processing.frmProgress.ProgressReset();
-                ;
             }
             catch (Exception ex)
             {
@@ -489,23 +478,16 @@ namespace Barc.Devices
         private Users ImportUsers()
         {
             Users users = new Users();
-            try
+            Login();
+            int countUsers = cl8000l.GetCountUsers();
+            for (int i = 0; i < countUsers; i++)
             {
-                
-                Login();
-                int countUsers = cl8000l.GetCountUsers();
-                for (int i = 0; i < countUsers; i++)
-                {
-                    CheckCloseRequest();
+                CheckCloseRequest();
 
-                    TalvaVel.CL8000L.User u = cl8000l.GetUser(i + 1);
-                    if (u == null)
-                        continue;
-                    users.Add(new User(u.UserId, null, 0, u.UserName, u.UserPin));
-                }
-            }
-            finally
-            {
+                TalvaVel.CL8000L.User u = cl8000l.GetUser(i + 1);
+                if (u == null)
+                    continue;
+                users.Add(new User(u.UserId, null, UserProfiles.DefaultUserID, u.UserName, u.UserPin));
             }
             return users;
         }
@@ -518,10 +500,8 @@ namespace Barc.Devices
 
             StringWriter sw = new StringWriter();
             serializer.Serialize(sw, recs);
-            string writer2 = sw.GetStringBuilder().ToString();
-
             System.Xml.XmlDocument d = new System.Xml.XmlDocument();
-            d.LoadXml(writer2);
+            d.LoadXml(sw.GetStringBuilder().ToString());
             Processing.ChangePrefix(d);
 
             StreamWriter writer = new StreamWriter(file, false, System.Text.Encoding.UTF8);
@@ -541,8 +521,7 @@ namespace Barc.Devices
             Login();
             try
             {
-                int cr = cl8000l.GetCountRecords();
-                c.Val = cr;
+                c.Val = cl8000l.GetCountRecords();
                 Processing.frmProgress.ProgressValue = 1;
             }
             catch (Exception error)
@@ -685,8 +664,8 @@ namespace Barc.Devices
 
             // Port is expected as a name like "COM3", so the first three characters are dropped to
             // get 3. Logging in here fails early for a missing or wrong terminal.
-            IDevice cl = new ChiperLab8000L(int.Parse(barc.Setup.Device.RS232.Port.Remove(0, 3)), barc.Setup.Device.RS232.Speed, barc.Setup.Device.ID);
-            ((ChiperLab8000L)cl).Login();
+            ChiperLab8000L cl = new ChiperLab8000L(int.Parse(barc.Setup.Device.RS232.Port.Remove(0, 3)), barc.Setup.Device.RS232.Speed, barc.Setup.Device.ID);
+            cl.Login();
 
             return cl;
         }

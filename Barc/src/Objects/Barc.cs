@@ -575,14 +575,14 @@ namespace Barc.Objects
 	{
 		public Command Add(Command cmd)
 		{
-			foreach (var var in this)
+			foreach (Command command in this)
 			{
-				if (var.OperationType == cmd.OperationType)
+				if (command.OperationType == cmd.OperationType)
 				{
-					if (var.Error == null && cmd.Error != null)
-						var.Error = cmd.Error;
+					if (command.Error == null && cmd.Error != null)
+						command.Error = cmd.Error;
 
-					return var;
+					return command;
 				}
 			}
 
@@ -910,7 +910,7 @@ namespace Barc.Objects
 	{
 		private string code;
 
-		private string itemID;
+		private string userID;
 
 		private int userProfile;
 
@@ -922,10 +922,10 @@ namespace Barc.Objects
 
 
 		public User() { }
-		public User(string code, string itemID, int userProfile, string name, string password)
+		public User(string code, string userID, int userProfile, string name, string password)
 		{
 			this.code = code;
-			this.itemID = itemID;
+			this.userID = userID;
 			this.userProfile = userProfile;
 			this.name = name;
 			this.password = password;
@@ -950,11 +950,11 @@ namespace Barc.Objects
 		{
 			get
 			{
-				return this.itemID;
+				return this.userID;
 			}
 			set
 			{
-				this.itemID = value;
+				this.userID = value;
 			}
 		}
 
